@@ -1,0 +1,11 @@
+//names of all level areas that are parsed by GameMaster
+public enum LevelAreaName
+{
+    /// <summary>
+    /// None is last, value 3; an unassigned field holds SierraMadre.
+    /// </summary>
+    SierraMadre,
+    GoldenGulch,
+    Fortuna,
+    None
+}
