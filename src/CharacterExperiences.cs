@@ -84,8 +84,8 @@ public class CharacterExperiences : MonoBehaviour
             case CharacterUpgradeType.Endurance:
                 pm.name = "SpeedUpgrade";
 
-                pm.helpTextPC = "That's some tasty moonshine!\nNow you can sprint longer! "+MultiInputMaster.Instance.sprint_black+" = sprint";
-                pm.helpTextController = "That's some tasty moonshine!\nNow you can sprint longer! " + MultiInputMaster.Instance.sprint_red + " = sprint";
+                pm.helpTextPC = "That's some tasty moonshine!\nNow you can sprint longer! "+MultiInputMaster.Instance.sprintP1+" = sprint";
+                pm.helpTextController = "That's some tasty moonshine!\nNow you can sprint longer! " + MultiInputMaster.Instance.sprintP2 + " = sprint";
 
 
 
@@ -210,10 +210,6 @@ public class CharacterExperiences : MonoBehaviour
         AddMoment(pm);
     }
 
-    /// <summary>
-    /// This builds the moment but never passes it to AddMoment, so closing the newspaper records
-    /// nothing and shows nothing.
-    /// </summary>
     void Newspaper_OnClose(int p)
     {
         if (p != charInput.PlayerInput.id)
@@ -223,6 +219,7 @@ public class CharacterExperiences : MonoBehaviour
         pm.name = "ClosedNewspaper";
         pm.helpTextPC = "Move on to the next area. Follow the red arrow above the character to find it!";
         pm.helpTextController = "Move on to the next area. Follow the red arrow above the character to find it!";
+        AddMoment(pm);
     }
 
     /// <summary>

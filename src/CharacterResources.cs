@@ -461,7 +461,7 @@ public class CharacterResources : MonoBehaviour
             {
                 carriedResourceInstances.Insert(0, resourceInstance);
                 if (OnCharacterAddedCarriedResource != null)
-                    OnCharacterAddedCarriedResource(this, carriedResourceInstances[carriedResourceInstances.Count - 1]);
+                    OnCharacterAddedCarriedResource(this, resourceInstance);
                 if(resourceInstance.GetComponent<Resource>().collectSound != null)
                 {
                     collectAudioSource.clip = resourceInstance.GetComponent<Resource>().collectSound;
@@ -529,6 +529,7 @@ public class CharacterResources : MonoBehaviour
         Resource.OnCollect += OnResourceCollected;
         CharacterToCharacterInteractions.OnHitByResource += OnTakeDamage;
         CharacterToCharacterInteractions.OnHitByExplodable += OnTakeDamageExplodable; 
+        CharacterMotor.OnLandHeavy += OnTakeDamageLanding;
     }
 
     void OnDisable()
@@ -536,6 +537,7 @@ public class CharacterResources : MonoBehaviour
         Resource.OnCollect -= OnResourceCollected;
         CharacterToCharacterInteractions.OnHitByResource -= OnTakeDamage;
         CharacterToCharacterInteractions.OnHitByExplodable -= OnTakeDamageExplodable;
+        CharacterMotor.OnLandHeavy -= OnTakeDamageLanding;
     }
 
     void OnDrawGizmosSelected()

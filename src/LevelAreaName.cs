@@ -2,10 +2,11 @@
 public enum LevelAreaName
 {
     /// <summary>
-    /// None is last, value 3; an unassigned field holds SierraMadre.
+    /// None is value 3; an unassigned field holds SierraMadre.
     /// </summary>
     SierraMadre,
     GoldenGulch,
     Fortuna,
-    None
+    None,
+    Goldrush
 }

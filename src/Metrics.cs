@@ -217,7 +217,7 @@ public class Metrics : MonoBehaviour
 	{
 		for (int i = 0; i < GoldrushTrigger.goldrushTriggers.Count; i++)
 		{
-			if (GoldrushTrigger.goldrushTriggers[i].secretAreaTriggered != SecretAreaType.none) secretAreasExisting++;
+			if (GoldrushTrigger.goldrushTriggers[i].secretAreaTriggered != SecretAreaType.None) secretAreasExisting++;
 		}
 	}
 

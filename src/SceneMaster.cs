@@ -105,6 +105,7 @@ public class SceneMaster : MonoBehaviour {
 		
 		// Delayed one second; settings are skipped entirely when no GameMaster exists.
 		Invoke("ApplyPlayerSettings", 1);
+		PrimeTimedEvents();
 	}
 	
 	void Update()
