@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Animator, kept as its parameters and current state name (no clips play).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,36 +20,33 @@ namespace UnityEngine
 
 	public sealed class Animator : Behaviour
 	{
-		[NonSerialized] Dictionary<string, float> floats;
-		[NonSerialized] Dictionary<string, bool> bools;
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		string stateName = "";
-
-		Dictionary<string, float> Floats { get { return floats ??= new Dictionary<string, float>(); } }
-		Dictionary<string, bool> Bools { get { return bools ??= new Dictionary<string, bool>(); } }
 
 		public void SetFloat(string name, float value)
 		{
-			Floats[name] = value;
+			floats[name] = value;
 		}
 
 		public float GetFloat(string name)
 		{
-			return Floats.TryGetValue(name, out float value) ? value : 0f;
+			return floats.TryGetValue(name, out float value) ? value : 0f;
 		}
 
 		public void SetBool(string name, bool value)
 		{
-			Bools[name] = value;
+			bools[name] = value;
 		}
 
 		public bool GetBool(string name)
 		{
-			return Bools.TryGetValue(name, out bool value) && value;
+			return bools.TryGetValue(name, out bool value) && value;
 		}
 
 		public void SetTrigger(string name)
 		{
-			Bools[name] = true;
+			bools[name] = true;
 		}
 
 		public void Play(string stateName)

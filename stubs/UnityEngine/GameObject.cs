@@ -9,7 +9,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		[NonSerialized] internal readonly List<Component> components = new List<Component>();
-		[NonSerialized] internal SceneData scene;
+		[NonSerialized] internal SceneData sceneData;
 		[NonSerialized] internal bool activeSelfValue = true;
 
 		public int layer;
@@ -22,7 +22,7 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
-			scene = SceneManager.sceneForNewObjects;
+			sceneData = SceneManager.sceneForNewObjects;
 			Engine.objects.Add(this);
 			Attach(new Transform());
 			Engine.BeginDefer();
@@ -36,19 +36,20 @@ namespace UnityEngine
 		internal GameObject(string name, SceneData scene)
 		{
 			this.name = name;
-			this.scene = scene;
+			sceneData = scene;
 			Engine.objects.Add(this);
 		}
 
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)components[0]; } }
 		public bool activeSelf { get { return activeSelfValue; } }
+		public Scene scene { get { return new Scene { data = sceneData }; } }
 
 		public bool activeInHierarchy
 		{
 			get
 			{
-				if (destroyed || !activeSelfValue || scene == null || !scene.loaded)
+				if (destroyed || !activeSelfValue || sceneData == null || !sceneData.loaded)
 				{
 					return false;
 				}
@@ -131,6 +132,19 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in components)
+			{
+				if (c is T t && !c.destroyed)
+				{
+					found.Add(t);
+				}
+			}
+			return found.ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -225,7 +239,7 @@ namespace UnityEngine
 
 		internal void MoveToScene(SceneData target)
 		{
-			scene = target;
+			sceneData = target;
 			foreach (Transform child in transform.children)
 			{
 				child.gameObject.MoveToScene(target);

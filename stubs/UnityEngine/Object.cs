@@ -97,10 +97,15 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
+			return Collect<T>(true);
+		}
+
+		internal static T[] Collect<T>(bool activeOnly) where T : Object
+		{
 			List<T> found = new List<T>();
 			foreach (GameObject go in Engine.objects.ToArray())
 			{
-				if (!go.activeInHierarchy)
+				if (activeOnly && !go.activeInHierarchy)
 				{
 					continue;
 				}
@@ -110,13 +115,21 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.components)
 				{
-					if (c is T t)
+					if (c is T t && !c.destroyed)
 					{
 						found.Add(t);
 					}
 				}
 			}
 			return found.ToArray();
+		}
+	}
+
+	public class Resources
+	{
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			return Object.Collect<T>(false);
 		}
 	}
 }

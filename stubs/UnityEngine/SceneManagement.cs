@@ -32,6 +32,26 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return data == null ? null : data.name; } }
 		public bool isLoaded { get { return data != null && data.loaded; } }
+
+		public static bool operator ==(Scene a, Scene b)
+		{
+			return a.data == b.data;
+		}
+
+		public static bool operator !=(Scene a, Scene b)
+		{
+			return a.data != b.data;
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Scene s && s.data == data;
+		}
+
+		public override int GetHashCode()
+		{
+			return data == null ? 0 : data.GetHashCode();
+		}
 	}
 
 	public class SceneManager
@@ -165,7 +185,7 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (GameObject go in Engine.objects.ToArray())
 			{
-				if (go.scene == s && go.transform.parent == null)
+				if (go.sceneData == s && go.transform.parent == null)
 				{
 					Engine.DestroyNow(go);
 				}

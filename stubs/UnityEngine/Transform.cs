@@ -107,7 +107,7 @@ namespace UnityEngine
 			if (p != null)
 			{
 				p.children.Add(this);
-				gameObject.MoveToScene(p.gameObject.scene);
+				gameObject.MoveToScene(p.gameObject.sceneData);
 			}
 			if (worldPositionStays)
 			{

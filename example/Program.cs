@@ -1,0 +1,216 @@
+// The start: does the engine's part for the game's scripts — registers the scenes, loads PersistentScene,
+// runs frames of 0.02 s, feeds the typed commands to the stand-in devices and prints the console.
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Reflection;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string startScene = "MenuScene";
+		int displays = 1;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--displays" && i + 1 < args.Length)
+			{
+				displays = int.Parse(args[++i]);
+			}
+			else
+			{
+				startScene = args[i];
+			}
+		}
+		Host.PrintConsole();
+		Host.Start(startScene, displays);
+		string line;
+		while ((line = Console.ReadLine()) != null && Host.Execute(line))
+		{
+		}
+		return 0;
+	}
+}
+
+public static class Host
+{
+	static bool printing;
+
+	public static void PrintConsole()
+	{
+		if (printing)
+		{
+			return;
+		}
+		printing = true;
+		Application.logMessageReceived += (text, stack, type) =>
+		{
+			string kind = type == LogType.Log ? "" : type.ToString().ToLowerInvariant() + ": ";
+			if (type == LogType.Exception)
+			{
+				text += " " + stack.Split('\n')[0].Trim();
+			}
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[{0,7:0.00}] {1}{2}", Time.time, kind, text));
+		};
+		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[{0,7:0.00}] scene loaded: {1}", Time.time, scene.name));
+		SceneManager.sceneUnloaded += scene => Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[{0,7:0.00}] scene unloaded: {1}", Time.time, scene.name));
+	}
+
+	public static void Start(string startScene, int displays = 1)
+	{
+		Engine.Reset();
+		Display.SetDisplayCount(displays);
+		Scenes.Register(startScene);
+		SceneManager.LoadScene("PersistentScene");
+		Engine.Frame();
+	}
+
+	public static bool Execute(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#"))
+		{
+			return true;
+		}
+		string rest = string.Join(" ", w, 1, w.Length - 1);
+		switch (w[0])
+		{
+			case "quit":
+				return false;
+			case "press":
+			case "release":
+				Input.SetKey(Key(rest), w[0] == "press");
+				break;
+			case "tap":
+				Input.SetKey(Key(rest), true);
+				Engine.Frame();
+				Input.SetKey(Key(rest), false);
+				break;
+			case "axis":
+				Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1], CultureInfo.InvariantCulture));
+				break;
+			case "wait":
+				Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				return true;
+			case "connect":
+				ReInput.controllers.ConnectJoystick(rest);
+				break;
+			case "disconnect":
+				ReInput.controllers.DisconnectJoystick(rest);
+				break;
+			case "click":
+				Find(rest)?.GetComponent<Button>().onClick.Invoke();
+				break;
+			case "send":
+				Find(w[1])?.SendMessage(w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : null);
+				break;
+			case "show":
+				Show(Find(rest));
+				return true;
+			default:
+				Console.WriteLine("unknown command: " + w[0] + " (press, release, tap, axis, wait, connect, disconnect, click, send, show, quit)");
+				return true;
+		}
+		Engine.Frame();
+		return true;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+
+	public static GameObject Find(string nameOrPath)
+	{
+		GameObject found = GameObject.Find(nameOrPath);
+		if (found != null)
+		{
+			return found;
+		}
+		foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject>())
+		{
+			if (go.name == nameOrPath || Path(go).EndsWith("/" + nameOrPath))
+			{
+				return go;
+			}
+		}
+		Console.WriteLine("no object named " + nameOrPath);
+		return null;
+	}
+
+	static string Path(GameObject go)
+	{
+		return go.transform.parent == null ? "/" + go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+	}
+
+	static void Show(GameObject go)
+	{
+		if (go == null)
+		{
+			return;
+		}
+		Console.WriteLine(Path(go) + (go.activeInHierarchy ? " (active)" : " (inactive)") + " at " + go.transform.position);
+		foreach (Component c in go.GetComponents())
+		{
+			Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
+			if (c is Transform)
+			{
+				continue;
+			}
+			bool engine = c.GetType().Assembly == typeof(Component).Assembly;
+			for (Type t = c.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				{
+					object value;
+					try
+					{
+						if (m is FieldInfo f)
+						{
+							value = f.GetValue(c);
+						}
+						else if (engine && m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0)
+						{
+							value = p.GetValue(c);
+						}
+						else
+						{
+							continue;
+						}
+					}
+					catch (TargetInvocationException)
+					{
+						continue;
+					}
+					Console.WriteLine("    " + m.Name + " = " + Format(value));
+				}
+			}
+		}
+	}
+
+	static string Format(object value)
+	{
+		if (value is UnityEngine.Object o)
+		{
+			return o == null ? "null" : o.name;
+		}
+		if (value is string s)
+		{
+			return "\"" + s.Replace("\n", "\\n") + "\"";
+		}
+		if (value is ICollection list)
+		{
+			string text = "";
+			foreach (object item in list)
+			{
+				text += (text.Length > 0 ? ", " : "") + Format(item);
+			}
+			return "[" + text + "]";
+		}
+		return value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture);
+	}
+}
