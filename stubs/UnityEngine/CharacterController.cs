@@ -33,10 +33,13 @@ namespace UnityEngine
 			Vector3 start = transform.position;
 			List<Collider> others = Physics.Colliders(null).FindAll(o => !o.isTrigger && o != this && !Physics.Ignored(this, o));
 			List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
+			others.ForEach(o => o.Refresh());
 			onGround = false;
 			transform.position = start + new Vector3(0f, motion.y, 0f);
+			Refresh();
 			Resolve(others, hits, motion, true);
 			transform.position += new Vector3(motion.x, 0f, motion.z);
+			Refresh();
 			Resolve(others, hits, motion, false);
 			lastVelocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
 			foreach (ControllerColliderHit hit in hits)
@@ -54,12 +57,11 @@ namespace UnityEngine
 					continue;
 				}
 				transform.position += push;
+				Shift(push);
 				onGround |= push.y > 0f;
 				if (!hits.Exists(h => h.collider == o))
 				{
-					Bounds(out Vector3 ownMin, out Vector3 ownMax);
-					o.Bounds(out Vector3 min, out Vector3 max);
-					hits.Add(new ControllerColliderHit(o, Physics.Clamp((ownMin + ownMax) * 0.5f, min, max), push.normalized, motion.normalized, motion.magnitude));
+					hits.Add(new ControllerColliderHit(o, Physics.Clamp((min + max) * 0.5f, o.min, o.max), push.normalized, motion.normalized, motion.magnitude));
 				}
 			}
 		}

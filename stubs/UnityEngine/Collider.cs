@@ -10,6 +10,8 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 		[NonSerialized] internal Rigidbody body;
+		[NonSerialized] internal Vector3 min;
+		[NonSerialized] internal Vector3 max;
 		[NonSerialized] int id;
 
 		static Collider()
@@ -23,6 +25,17 @@ namespace UnityEngine
 		}
 
 		internal abstract void Bounds(out Vector3 min, out Vector3 max);
+
+		internal void Refresh()
+		{
+			Bounds(out min, out max);
+		}
+
+		internal void Shift(Vector3 offset)
+		{
+			min += offset;
+			max += offset;
+		}
 
 		internal void Box(Vector3 localCenter, Vector3 half, out Vector3 min, out Vector3 max)
 		{

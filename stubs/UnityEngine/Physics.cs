@@ -46,7 +46,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				c.Bounds(out Vector3 min, out Vector3 max);
+				c.Refresh();
 				float enter = float.NegativeInfinity;
 				float exit = float.PositiveInfinity;
 				int axis = 0;
@@ -56,14 +56,14 @@ namespace UnityEngine
 					float v = Get(d, i);
 					if (v == 0f)
 					{
-						if (o < Get(min, i) || o > Get(max, i))
+						if (o < Get(c.min, i) || o > Get(c.max, i))
 						{
 							exit = float.NegativeInfinity;
 						}
 						continue;
 					}
-					float t1 = (Get(min, i) - o) / v;
-					float t2 = (Get(max, i) - o) / v;
+					float t1 = (Get(c.min, i) - o) / v;
+					float t2 = (Get(c.max, i) - o) / v;
 					if (Math.Min(t1, t2) > enter)
 					{
 						enter = Math.Min(t1, t2);
@@ -86,8 +86,8 @@ namespace UnityEngine
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in Colliders(null))
 			{
-				c.Bounds(out Vector3 min, out Vector3 max);
-				if ((Clamp(position, min, max) - position).sqrMagnitude <= radius * radius)
+				c.Refresh();
+				if ((Clamp(position, c.min, c.max) - position).sqrMagnitude <= radius * radius)
 				{
 					found.Add(c);
 				}
@@ -149,14 +149,12 @@ namespace UnityEngine
 
 		internal static bool Penetration(Collider a, Collider b, int firstAxis, int lastAxis, out Vector3 push)
 		{
-			a.Bounds(out Vector3 aMin, out Vector3 aMax);
-			b.Bounds(out Vector3 bMin, out Vector3 bMax);
 			push = Vector3.zero;
 			float best = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
 			{
-				float down = Get(aMax, i) - Get(bMin, i);
-				float up = Get(bMax, i) - Get(aMin, i);
+				float down = Get(a.max, i) - Get(b.min, i);
+				float up = Get(b.max, i) - Get(a.min, i);
 				if (down <= Skin || up <= Skin)
 				{
 					return false;
@@ -192,31 +190,35 @@ namespace UnityEngine
 			List<Collider> all = Colliders(movers);
 			List<Action> messages = new List<Action>();
 			HashSet<long> contacts = new HashSet<long>();
+			foreach (Component m in movers)
+			{
+				(m as HingeJoint)?.Turn(dt);
+			}
 			foreach (Collider c in all)
 			{
 				c.body = c.GetComponentInParent<Rigidbody>();
+				c.Refresh();
 			}
 			foreach (Component m in movers)
 			{
-				if (m is HingeJoint hinge)
+				if (!(m is Rigidbody rb))
 				{
-					hinge.Turn(dt);
+					continue;
 				}
-				else if (((Rigidbody)m).Advance(dt))
+				bool free = rb.Advance(dt);
+				List<Collider> own = all.FindAll(c => c.body == rb);
+				own.ForEach(c => c.Refresh());
+				if (!free)
 				{
-					Rigidbody rb = (Rigidbody)m;
-					foreach (Collider own in all)
+					continue;
+				}
+				foreach (Collider c in own)
+				{
+					foreach (Collider other in all)
 					{
-						if (own.body != rb || own.isTrigger)
+						if (!c.isTrigger && !other.isTrigger && other.body != rb && !Ignored(c, other) && Penetration(c, other, 0, 2, out Vector3 push))
 						{
-							continue;
-						}
-						foreach (Collider other in all)
-						{
-							if (!other.isTrigger && other.body != rb && !Ignored(own, other) && Penetration(own, other, 0, 2, out Vector3 push))
-							{
-								Contact(rb, own, other, push, contacts, messages);
-							}
+							Contact(rb, own, c, other, push, contacts, messages);
 						}
 					}
 				}
@@ -258,9 +260,10 @@ namespace UnityEngine
 			}
 		}
 
-		static void Contact(Rigidbody rb, Collider own, Collider other, Vector3 push, HashSet<long> contacts, List<Action> messages)
+		static void Contact(Rigidbody rb, List<Collider> shifted, Collider own, Collider other, Vector3 push, HashSet<long> contacts, List<Action> messages)
 		{
 			rb.transform.position += push;
+			shifted.ForEach(c => c.Shift(push));
 			Vector3 n = push.normalized;
 			Vector3 before = rb.velocity;
 			float into = Vector3.Dot(before, n);
@@ -276,14 +279,12 @@ namespace UnityEngine
 				return;
 			}
 			Vector3 relative = (other.body != null ? other.body.velocity : Vector3.zero) - before;
-			Vector3 impulse = (rb.velocity - before) * rb.mass;
-			own.Bounds(out Vector3 ownMin, out Vector3 ownMax);
-			other.Bounds(out Vector3 min, out Vector3 max);
-			Vector3 point = Clamp((ownMin + ownMax) * 0.5f, min, max);
+			Vector3 impulse = (before - rb.velocity) * rb.mass;
+			Vector3 point = Clamp((own.min + own.max) * 0.5f, other.min, other.max);
 			messages.Add(() =>
 			{
 				Send(own, "OnCollisionEnter", new Collision(other, relative, impulse, new ContactPoint(point, n)));
-				Send(other, "OnCollisionEnter", new Collision(own, -relative, -impulse, new ContactPoint(point, -n)));
+				Send(other, "OnCollisionEnter", new Collision(own, -relative, impulse, new ContactPoint(point, -n)));
 			});
 		}
 

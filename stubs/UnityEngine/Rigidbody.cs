@@ -71,7 +71,12 @@ namespace UnityEngine
 				transform.rotation = targetRotation.Value;
 				targetRotation = null;
 			}
-			if (isKinematic || GetComponent<HingeJoint>() != null)
+			bool hinged = GetComponent<HingeJoint>() != null;
+			if (hinged)
+			{
+				velocity = Vector3.zero;
+			}
+			if (isKinematic || hinged)
 			{
 				return false;
 			}
