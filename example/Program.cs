@@ -154,7 +154,7 @@ public static class Host
 			return;
 		}
 		Console.WriteLine(Path(go) + (go.activeInHierarchy ? " (active)" : " (inactive)") + " at " + go.transform.position);
-		foreach (Component c in go.GetComponents())
+		foreach (Component c in go.GetComponents<Component>())
 		{
 			Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
 			if (c is Transform)
