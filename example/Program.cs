@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -50,6 +51,7 @@ public static class Host
 		Application.logMessageReceived += (text, stack, type) =>
 		{
 			string kind = type == LogType.Log ? "" : type.ToString().ToLowerInvariant() + ": ";
+			text = Regex.Replace(text, "</?(color|b|i|size)(=[^>]*)?>", "");
 			if (type == LogType.Exception)
 			{
 				text += " " + stack.Split('\n')[0].Trim();
@@ -153,7 +155,8 @@ public static class Host
 		{
 			return;
 		}
-		Console.WriteLine(Path(go) + (go.activeInHierarchy ? " (active)" : " (inactive)") + " at " + go.transform.position);
+		RectTransform rect = go.transform as RectTransform;
+		Console.WriteLine(Path(go) + (go.activeInHierarchy ? " (active)" : " (inactive)") + " at " + (rect != null ? rect.anchoredPosition.ToString() : go.transform.position.ToString()));
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
@@ -164,16 +167,16 @@ public static class Host
 			bool engine = c.GetType().Assembly == typeof(Component).Assembly;
 			for (Type t = c.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
-				foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
 				{
 					object value;
 					try
 					{
-						if (m is FieldInfo f)
+						if (m is FieldInfo f && (f.IsPublic || (engine && !f.Name.Contains("<") && (f.FieldType == typeof(string) || typeof(ICollection).IsAssignableFrom(f.FieldType)))))
 						{
 							value = f.GetValue(c);
 						}
-						else if (engine && m is PropertyInfo p && p.CanRead && p.GetIndexParameters().Length == 0)
+						else if (engine && m is PropertyInfo p && p.GetMethod != null && p.GetMethod.IsPublic && p.GetIndexParameters().Length == 0)
 						{
 							value = p.GetValue(c);
 						}
@@ -202,14 +205,34 @@ public static class Host
 		{
 			return "\"" + s.Replace("\n", "\\n") + "\"";
 		}
+		string text = "";
+		if (value is IDictionary map)
+		{
+			foreach (DictionaryEntry e in map)
+			{
+				text += (text.Length > 0 ? ", " : "") + e.Key + ": " + Format(e.Value);
+			}
+			return "{" + text + "}";
+		}
 		if (value is ICollection list)
 		{
-			string text = "";
 			foreach (object item in list)
 			{
 				text += (text.Length > 0 ? ", " : "") + Format(item);
 			}
 			return "[" + text + "]";
+		}
+		if (value != null && value.GetType().IsValueType && value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(ValueType))
+		{
+			foreach (PropertyInfo p in value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			{
+				text += (text.Length > 0 ? ", " : "") + p.Name + ": " + Format(p.GetValue(value));
+			}
+			foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				text += (text.Length > 0 ? ", " : "") + f.Name + ": " + Format(f.GetValue(value));
+			}
+			return "(" + text + ")";
 		}
 		return value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture);
 	}
