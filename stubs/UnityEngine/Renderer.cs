@@ -5,13 +5,27 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
+		[NonSerialized] bool ownMaterial;
+
 		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get; set; }
 
 		public Material material
 		{
-			get { return sharedMaterial; }
-			set { sharedMaterial = value; }
+			get
+			{
+				if (!ownMaterial && sharedMaterial != null)
+				{
+					sharedMaterial = new Material { name = sharedMaterial.name + " (Instance)", color = sharedMaterial.color };
+				}
+				ownMaterial = true;
+				return sharedMaterial;
+			}
+			set
+			{
+				sharedMaterial = value;
+				ownMaterial = true;
+			}
 		}
 	}
 
