@@ -176,7 +176,7 @@ public static class Host
 						{
 							value = f.GetValue(c);
 						}
-						else if (engine && m is PropertyInfo p && p.GetMethod != null && p.GetMethod.IsPublic && p.GetIndexParameters().Length == 0)
+						else if (m is PropertyInfo p && p.GetMethod != null && p.GetMethod.IsPublic && p.GetIndexParameters().Length == 0)
 						{
 							value = p.GetValue(c);
 						}

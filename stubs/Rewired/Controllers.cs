@@ -47,6 +47,11 @@ namespace Rewired
 		{
 			Array.Clear(ends);
 		}
+
+		public override string ToString()
+		{
+			return name + " (vibration " + GetVibration(0) + ", " + GetVibration(1) + ")";
+		}
 	}
 
 	public class ControllerMap

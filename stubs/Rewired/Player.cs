@@ -91,6 +91,11 @@ namespace Rewired
 			}
 		}
 
+		public override string ToString()
+		{
+			return "player " + id + ", joysticks [" + string.Join(", ", controllers.Joysticks) + "]";
+		}
+
 		internal void CallInputEventDelegates()
 		{
 			foreach (KeyValuePair<Action<InputActionEventData>, int> d in inputEventDelegates.ToArray())

@@ -33,6 +33,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int deferDepth;
 		static bool inFrame;
+		static bool inEndPhase;
 		static float fixedAccumulator;
 
 		public static void Frame(float dt = 0.02f)
@@ -75,16 +76,21 @@ namespace UnityEngine
 					DestroyNow(d.Key);
 				}
 			}
-			while (endOfFrame.Count > 0)
+			inEndPhase = true;
+			Action[] actions = endOfFrame.ToArray();
+			endOfFrame.Clear();
+			try
 			{
-				Action[] actions = endOfFrame.ToArray();
-				endOfFrame.Clear();
 				foreach (Action a in actions)
 				{
 					a();
 				}
 			}
-			inFrame = false;
+			finally
+			{
+				inEndPhase = false;
+				inFrame = false;
+			}
 		}
 
 		public static void Run(float seconds)
@@ -117,7 +123,7 @@ namespace UnityEngine
 
 		internal static void AtEndOfFrame(Action action, bool waitForNextFrame = false)
 		{
-			if (waitForNextFrame)
+			if (waitForNextFrame || inEndPhase)
 			{
 				nextFrame.Add(action);
 			}
@@ -445,6 +451,19 @@ namespace UnityEngine
 					co.resumeTime = Time.time + wait.seconds;
 				}
 				return;
+			}
+		}
+
+		internal static void Complete(AsyncOperation op)
+		{
+			op.progress = 1f;
+			op.isDone = true;
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (!co.done && co.waitingFor == op)
+				{
+					Step(co);
+				}
 			}
 		}
 

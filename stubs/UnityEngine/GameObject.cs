@@ -149,8 +149,12 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>()
 		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : default(T);
+			List<T> found = new List<T>(GetComponents<T>());
+			foreach (Transform child in transform.children)
+			{
+				Collect(child.gameObject, found);
+			}
+			return found.Count > 0 ? found[0] : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>()

@@ -121,8 +121,7 @@ namespace UnityEngine.SceneManagement
 					return;
 				}
 				Load(sceneName, mode);
-				op.progress = 1f;
-				op.isDone = true;
+				Engine.Complete(op);
 			};
 			Engine.AtEndOfFrame(step);
 			return op;
@@ -138,8 +137,7 @@ namespace UnityEngine.SceneManagement
 				{
 					Unload(s);
 				}
-				op.progress = 1f;
-				op.isDone = true;
+				Engine.Complete(op);
 			});
 			return op;
 		}
