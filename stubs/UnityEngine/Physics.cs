@@ -147,10 +147,11 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static bool Penetration(Collider a, Collider b, int firstAxis, int lastAxis, out Vector3 push)
+		internal static bool Penetration(Collider a, Collider b, int firstAxis, int lastAxis, out Vector3 push, Vector3 motion = default(Vector3))
 		{
 			push = Vector3.zero;
 			float best = float.PositiveInfinity;
+			bool moving = motion.sqrMagnitude > 1e-6f;
 			for (int i = 0; i < 3; i++)
 			{
 				float down = Get(a.max, i) - Get(b.min, i);
@@ -159,11 +160,18 @@ namespace UnityEngine
 				{
 					return false;
 				}
-				if (i >= firstAxis && i <= lastAxis && Math.Min(up, down) < best)
+				float m = Get(motion, i);
+				float depth = !moving ? Math.Min(up, down) : m > 1e-3f ? down / m : m < -1e-3f ? up / -m : float.PositiveInfinity;
+				if (i >= firstAxis && i <= lastAxis && depth < best)
 				{
-					best = Math.Min(up, down);
-					push = Axis(i, up < down ? up : -down);
+					best = depth;
+					bool outUp = moving ? m < 0f : up < down;
+					push = Axis(i, outUp ? up : -down);
 				}
+			}
+			if (float.IsPositiveInfinity(best))
+			{
+				return Penetration(a, b, firstAxis, lastAxis, out push);
 			}
 			return true;
 		}
@@ -216,7 +224,7 @@ namespace UnityEngine
 				{
 					foreach (Collider other in all)
 					{
-						if (!c.isTrigger && !other.isTrigger && other.body != rb && !Ignored(c, other) && Penetration(c, other, 0, 2, out Vector3 push))
+						if (!c.isTrigger && !other.isTrigger && other.body != rb && !Ignored(c, other) && Penetration(c, other, 0, 2, out Vector3 push, rb.velocity))
 						{
 							Contact(rb, own, c, other, push, contacts, messages);
 						}
