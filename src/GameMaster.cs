@@ -70,6 +70,8 @@ public class GameMaster : MonoBehaviour {
 		sceneLoadTask = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
 		yield return sceneLoadTask;
 		SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
+		if (OnFinishedLoad != null)
+			OnFinishedLoad(sceneName);
 
 		// The loading screen fades to black on its way to a full bar; it is kept until the bar is
 		// full, so the new scene is revealed from black.
@@ -80,8 +82,6 @@ public class GameMaster : MonoBehaviour {
 		}
 
 		yield return SceneManager.UnloadSceneAsync("LoadingScene");
-		if (OnFinishedLoad != null)
-			OnFinishedLoad(sceneName);
 	}
 
 	void CreateSingleton()
