@@ -15,11 +15,6 @@ namespace UnityEngine.Events
 			calls += call;
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			calls -= call;
-		}
-
 		public void Invoke()
 		{
 			calls?.Invoke();
