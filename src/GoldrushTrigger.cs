@@ -23,6 +23,11 @@ public class GoldrushTrigger : MonoBehaviour
         goldrushTriggers.Add(this);
     }
 
+    private void OnDestroy()
+    {
+        goldrushTriggers.Remove(this);
+    }
+
     public void OnTriggerEnter(Collider other)
     {
         CharacterInput ci = other.GetComponent<CharacterInput>();

@@ -22,7 +22,7 @@ public class Highlightable : MonoBehaviour
 
 	public void Highlight(int playerId)
 	{
-		if (!aktiv || (!everyoneCanHighlight && playerId != onlyHighlightableBy))
+		if (!aktiv || !gameObject.activeInHierarchy || (!everyoneCanHighlight && playerId != onlyHighlightableBy))
 			return;
 
 		playerHighlighting = playerId;
