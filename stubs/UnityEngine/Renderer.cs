@@ -54,10 +54,5 @@ namespace UnityEngine
 			Array.Copy(positions, p, Math.Min(p.Length, positions.Length));
 			this.positions = p;
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return positions[index];
-		}
 	}
 }

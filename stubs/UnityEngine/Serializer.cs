@@ -17,7 +17,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Declared))
 				{
-					if (!f.IsNotSerialized && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType)
 						&& (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Object).Assembly))
 					{
 						yield return f;
