@@ -14,7 +14,7 @@ public static partial class Scenes
 		FadeCamera("Main Camera", canvas.transform);
 		MenuNavigation nav = canvas.gameObject.AddComponent<MenuNavigation>();
 		GameObject main = Ui("MainPanel", canvas.transform);
-		Label("Title", main.transform, "Goldrush");
+		Label("Title", main.transform, "Prospectors");
 		nav.P1Button = JoinButton(main.transform, 1, new Color(0.2f, 0.2f, 0.2f), nav);
 		nav.P2Button = JoinButton(main.transform, 2, new Color(0.6f, 0.1f, 0.1f), nav);
 		GameObject next = Ui("NextPanel", canvas.transform);
@@ -135,7 +135,7 @@ public static partial class Scenes
 		wm.p2Animator = Prospector("RedProspector", new Vector3(2f, 0f, 5f));
 
 		TrelloEmailReporter reporter = Obj("FeedbackReporter", null, typeof(TrelloEmailReporter)).GetComponent<TrelloEmailReporter>();
-		reporter.currentBoard = "Goldrush";
+		reporter.currentBoard = "Playtest";
 		reporter.currentList = "Feedback";
 		reporter.feedbackReportObj = Label("FeedbackSent", wm.canvas_black.transform, "Thanks! Your feedback report was sent.").gameObject;
 		Button("SendReportButton", wm.canvas_black.transform, "Send feedback report", reporter.CreateCard);
@@ -149,7 +149,7 @@ public static partial class Scenes
 		credits.speed = 60f;
 		credits.silence = Snapshot("Silence");
 		credits.normal = Snapshot("Normal");
-		Label("Lines", credits.transform, "Goldrush\n\nA two-player game of prospectors\n\nThanks for playing!");
+		Label("Lines", credits.transform, "A two-player game of prospectors\n\nThanks for playing!");
 		credits.p1InfoText = Label("BlackInfo", canvas.transform);
 		credits.p2InfoText = Label("RedInfo", canvas.transform);
 	}

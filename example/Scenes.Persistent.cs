@@ -11,7 +11,7 @@ public static partial class Scenes
 	{
 		GameMaster gm = Obj("GameMaster", null, typeof(GameMaster)).GetComponent<GameMaster>();
 		gm.startScene = startScene;
-		gm.emailAdress = "tester@goldrush.example";
+		gm.emailAdress = "tester@example.com";
 		gm.FXMixer = Sound("FXMixer", gm.transform);
 		gm.FXMixer.outputAudioMixerGroup = new AudioMixerGroup { name = "FX" };
 

@@ -10,7 +10,7 @@ using Xunit;
 // Runs each test in a folder of its own, since the level writes its heatmap and metrics files to the current directory.
 public abstract class LevelFolder : IDisposable
 {
-	protected readonly string dir = Directory.CreateTempSubdirectory("goldrush").FullName;
+	protected readonly string dir = Directory.CreateTempSubdirectory("level").FullName;
 	readonly string old = Environment.CurrentDirectory;
 
 	protected LevelFolder()

@@ -94,12 +94,12 @@ public class MenuRulesTests
 			Game.Do("click SendReportButton", "wait 0.1");
 			Assert.True(Game.Logged("No internet connection while trying to create card"));
 			Assert.False(Host.Find("FeedbackSent").activeSelf);
-			Directory.CreateDirectory(Path.Combine(dir, "Goldrush", "Bugs"));
+			Directory.CreateDirectory(Path.Combine(dir, "Playtest", "Bugs"));
 			System.Environment.SetEnvironmentVariable("TRELLO_BOARD_DIR", dir);
 			Game.Start("WinScene");
 			Game.Do("click SendReportButton", "wait 0.1");
 			Assert.Empty(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
-			string list = Directory.CreateDirectory(Path.Combine(dir, "Goldrush", "Feedback")).FullName;
+			string list = Directory.CreateDirectory(Path.Combine(dir, "Playtest", "Feedback")).FullName;
 			Game.Start("WinScene");
 			Game.Do("click SendReportButton", "click SendReportButton", "wait 2.5", "click SendReportButton", "wait 0.1");
 			Assert.Single(Directory.GetFiles(list, "*.json"));

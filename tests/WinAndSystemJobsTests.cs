@@ -114,7 +114,7 @@ public class WinAndSystemJobsTests
 	public void FeedbackReportPutsACardWithAttachmentsOnTheBoard()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
-		string list = Directory.CreateDirectory(Path.Combine(dir, "Goldrush", "Feedback")).FullName;
+		string list = Directory.CreateDirectory(Path.Combine(dir, "Playtest", "Feedback")).FullName;
 		string old = System.Environment.GetEnvironmentVariable("TRELLO_BOARD_DIR");
 		System.Environment.SetEnvironmentVariable("TRELLO_BOARD_DIR", dir);
 		try
@@ -126,7 +126,7 @@ public class WinAndSystemJobsTests
 			Assert.False(sent.activeSelf);
 			Game.Do("click SendReportButton", "wait 0.1");
 			string card = Assert.Single(Directory.GetFiles(list, "*.json"));
-			Assert.Contains("\"tester@goldrush.example\"", File.ReadAllText(card));
+			Assert.Contains("\"tester@example.com\"", File.ReadAllText(card));
 			Assert.Contains("\"top\"", File.ReadAllText(card));
 			string id = Path.ChangeExtension(card, null);
 			Assert.Equal("0;1;2", File.ReadAllText(id + "-Heatmap.txt"));
