@@ -78,11 +78,40 @@ public static class Host
 		{
 			return true;
 		}
+		if (w[0] == "quit")
+		{
+			return false;
+		}
 		string rest = string.Join(" ", w, 1, w.Length - 1);
+		try
+		{
+			if (!Run(w, rest))
+			{
+				return true;
+			}
+		}
+		catch (UsageException e)
+		{
+			Console.WriteLine(e.Message);
+			return true;
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+		Engine.Frame();
+		return true;
+	}
+
+	// False when no frame follows the command: wait runs its own, show and an unknown command none.
+	static bool Run(string[] w, string rest)
+	{
+		if ((w[0] == "axis" || w[0] == "send") && w.Length < 3)
+		{
+			throw new UsageException(w[0] == "axis" ? "usage: axis NAME VALUE" : "usage: send OBJECT MESSAGE [ARG]");
+		}
 		switch (w[0])
 		{
-			case "quit":
-				return false;
 			case "press":
 			case "release":
 				Input.SetKey(Key(rest), w[0] == "press");
@@ -93,11 +122,11 @@ public static class Host
 				Input.SetKey(Key(rest), false);
 				break;
 			case "axis":
-				Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1], CultureInfo.InvariantCulture));
+				Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), Number(w[w.Length - 1]));
 				break;
 			case "wait":
-				Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
-				return true;
+				Engine.Run(Number(rest));
+				return false;
 			case "connect":
 				ReInput.controllers.ConnectJoystick(rest);
 				break;
@@ -105,25 +134,67 @@ public static class Host
 				ReInput.controllers.DisconnectJoystick(rest);
 				break;
 			case "click":
-				Find(rest)?.GetComponent<Button>().onClick.Invoke();
+				Click(Find(rest));
 				break;
 			case "send":
 				Find(w[1])?.SendMessage(w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : null);
 				break;
 			case "show":
 				Show(Find(rest));
-				return true;
+				return false;
 			default:
 				Console.WriteLine("unknown command: " + w[0] + " (press, release, tap, axis, wait, connect, disconnect, click, send, show, quit)");
-				return true;
+				return false;
 		}
-		Engine.Frame();
 		return true;
 	}
 
 	static KeyCode Key(string name)
 	{
-		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+		KeyCode key;
+		if (!Enum.TryParse(name, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+		{
+			throw new UsageException("no key named " + name + " (a KeyCode name: W, Space, LeftShift, Mouse0, Joystick1Button0…)");
+		}
+		return key;
+	}
+
+	class UsageException : Exception
+	{
+		public UsageException(string message) : base(message)
+		{
+		}
+	}
+
+	static float Number(string text)
+	{
+		float value;
+		if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+		{
+			throw new UsageException("not a number: " + text);
+		}
+		return value;
+	}
+
+	static void Click(GameObject go)
+	{
+		if (go == null)
+		{
+			return;
+		}
+		Button button = go.GetComponent<Button>();
+		if (button == null)
+		{
+			Console.WriteLine(go.name + " has no button");
+		}
+		else if (!button.isActiveAndEnabled)
+		{
+			Console.WriteLine(go.name + " can't be clicked now (inactive or not interactable)");
+		}
+		else
+		{
+			button.onClick.Invoke();
+		}
 	}
 
 	public static GameObject Find(string nameOrPath)
@@ -176,7 +247,7 @@ public static class Host
 						{
 							value = f.GetValue(c);
 						}
-						else if (m is PropertyInfo p && p.GetMethod != null && p.GetMethod.IsPublic && p.GetIndexParameters().Length == 0)
+						else if (m is PropertyInfo p && p.GetMethod != null && p.GetMethod.IsPublic && p.GetIndexParameters().Length == 0 && !(c is Renderer && p.Name == "material"))
 						{
 							value = p.GetValue(c);
 						}
