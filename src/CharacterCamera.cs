@@ -93,6 +93,7 @@ public class CharacterCamera : MonoBehaviour {
             if (moveCameraCoroutine != null)
             {
                 cam.transform.localPosition = camStart;
+                screenShakeCoroutine = null;
                 yield break;
             }
 
@@ -112,6 +113,7 @@ public class CharacterCamera : MonoBehaviour {
             if (moveCameraCoroutine != null)
             {
                 cam.transform.localPosition = camStart;
+                screenShakeCoroutine = null;
                 yield break;
             }
 

@@ -325,6 +325,12 @@ public class CharacterUI : MonoBehaviour
             isBreakableNear = yesno;
     }
 
+    void BezierFollowerInteractions_OnHighlight(PlayerID p, bool yesno)
+    {
+        if ((int)p == characterInput.PlayerInput.id)
+            isBezierFollowerNear = yesno;
+    }
+
     void OnThrow(CharacterResources thrower, GameObject instance)
     {
         if (thrower == GetComponent<CharacterResources>())
@@ -510,6 +516,7 @@ public class CharacterUI : MonoBehaviour
 
         SafeDoor.OnHighlighted += SafeDoor_OnHighlighted;
         Breakable.OnHighlight += Breakable_OnHighlight;
+        BezierFollowerInteractions.OnHighlight += BezierFollowerInteractions_OnHighlight;
 
         Rewired.ReInput.ControllerConnectedEvent += ControllerChanged;
         Rewired.ReInput.ControllerDisconnectedEvent += ControllerChanged;
@@ -525,6 +532,7 @@ public class CharacterUI : MonoBehaviour
 
         SafeDoor.OnHighlighted -= SafeDoor_OnHighlighted;
         Breakable.OnHighlight -= Breakable_OnHighlight;
+        BezierFollowerInteractions.OnHighlight -= BezierFollowerInteractions_OnHighlight;
 
         Rewired.ReInput.ControllerConnectedEvent -= ControllerChanged;
         Rewired.ReInput.ControllerDisconnectedEvent -= ControllerChanged;

@@ -60,6 +60,8 @@ public class GameMaster : MonoBehaviour {
 	IEnumerator SwitchSceneCoroutine(string sceneName)
 	{
 		Debug.Log("Switching to " + sceneName);
+		// The match speed belongs to the level; the level sets it again when it starts.
+		Time.timeScale = 1;
 		Scene current = SceneManager.GetActiveScene();
 		if (current != gameObject.scene)
 		{

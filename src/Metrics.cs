@@ -154,18 +154,17 @@ public class Metrics : MonoBehaviour
 	{
 		// Nothing is recorded when running in the editor.
 		if (Application.isEditor) return;
-		// Before a later area, the cumulative motor totals are negated so that adding the new
-		// totals leaves only this area's part; None and Goldrush keep the full totals.
-		if (this.currentArea != LevelAreaName.None && this.currentArea != LevelAreaName.Goldrush) ResetMetricsData();
 
 		FetchMetricsData();
 		createText = GenerateMetricsString();
-		// Builds the string a second time, which moves the play-time baseline again with an almost
-		// equal value.
-		if (GameMaster.Instance != null) GameMaster.Instance.metricsData = GenerateMetricsString();
+		if (GameMaster.Instance != null) GameMaster.Instance.metricsData = createText;
 		// The file is written only in debug builds, but the log line below prints in every build.
 		if (Debug.isDebugBuild) File.AppendAllText(filePath, createText);
 		Debug.Log("Appending Metrics Data to path " + filePath);
+		// Once the report is written and handed on, the cumulative motor totals are negated so that
+		// the next area's fetch leaves only its own part, and the moments start anew; None and
+		// Goldrush keep the full totals.
+		if (this.currentArea != LevelAreaName.None && this.currentArea != LevelAreaName.Goldrush) ResetMetricsData();
 
 	}
 

@@ -75,6 +75,8 @@ public class LevelJobsTests : LevelFolder
 		Game.Do("wait 1.5");
 		Assert.True(Game.Logged("Timed event RevealEvent happens"));
 		Assert.False(reveal.objectsToHide[0].activeSelf || reveal.blockingRigidbodies[0].isKinematic);
+		GameMaster.SwitchScene("MenuScene");
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -147,7 +149,8 @@ public class LevelJobsTests : LevelFolder
 		{
 			Assert.Contains(line + Environment.NewLine, report);
 		}
-		Assert.Contains("&  SierraMadre  &", GameMaster.Instance.metricsData);
+		Assert.Contains("ResourceCollected", report);
+		Assert.Equal(report, GameMaster.Instance.metricsData);
 	}
 
 	[Fact]
@@ -266,6 +269,8 @@ public class LevelJobsTests : LevelFolder
 		Assert.True(a.GetBool("DoubleJump") && a.GetBool("InAir") && !a.GetBool("LandLight"));
 		Game.Do("wait 1");
 		Assert.True(a.GetBool("LandLight") && a.GetBool("Grounded"));
+		Game.Do("axis Mouse X 0.5", "wait 0.58", "axis Mouse X 0", "press W", "wait 0.5");
+		Assert.False(P1<Character.CharacterAnimations>().idling);
 	}
 
 	[Fact]
@@ -273,7 +278,7 @@ public class LevelJobsTests : LevelFolder
 	{
 		Game.Start("Level");
 		Transform cam = P1<CharacterMotor>().playerCamera.transform, player = cam.parent;
-		Game.Do("press W", "wait 4", "release W", "wait 0.5");
+		Game.Do("press W", "wait 3.2", "send Player_1 ScreenShake", "wait 0.8", "release W", "wait 0.5");
 		Assert.Null(cam.parent);
 		Assert.True(Vector3.Distance(cam.position, Host.Find("Safe_1/SafeCamera").transform.position) < 0.5f);
 		Game.Do("press S", "wait 1", "release S", "wait 0.5");
@@ -281,7 +286,8 @@ public class LevelJobsTests : LevelFolder
 		Vector3 rest = cam.localPosition;
 		Assert.True(Vector3.Distance(rest, new Vector3(0f, 2.5f, -4.5f)) < 0.3f);
 		Game.Do("send Player_1 ScreenShake", "wait 0.1");
-		Assert.True(Vector3.Distance(cam.localPosition, rest) > 0.3f);
+		Assert.Equal(2, Game.log.FindAll(l => l.Contains("Screenshake.")).Count);
+		Assert.NotEqual(rest, cam.localPosition);
 		Game.Do("wait 2");
 		Assert.Equal(rest, cam.localPosition);
 	}

@@ -134,6 +134,9 @@ public class WinAndSystemJobsTests
 			Assert.True(sent.activeSelf);
 			Game.Do("wait 2.1");
 			Assert.False(sent.activeSelf);
+			GameMaster.SwitchScene("WinScene");
+			Game.Do("wait 4", "click SendReportButton", "wait 0.1");
+			Assert.Single(Directory.GetFiles(list, "*.json"));
 			Game.NoErrors();
 		}
 		finally

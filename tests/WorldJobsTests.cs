@@ -223,12 +223,11 @@ public class WorldJobsTests : LevelFolder
 	{
 		Game.Start("Level");
 		BezierFollower cart = Game.Get<BezierFollower>("Cart");
-		string seen = "";
-		BezierFollowerInteractions.BezierFollowerAction onHighlight = (p, on) => seen += p + " " + on + ";";
-		BezierFollowerInteractions.OnHighlight += onHighlight;
-		Game.Do("axis Mouse X 0.5", "wait 1.16", "axis Mouse X 0", "press W", "wait 1.2", "release W", "wait 18.5");
-		BezierFollowerInteractions.OnHighlight -= onHighlight;
-		Assert.Equal("Black True;Black False;", seen);
+		CharacterUI black = Game.Get<CharacterUI>("Player_1"), red = Game.Get<CharacterUI>("Player_2");
+		Game.Do("axis Mouse X 0.5", "wait 1.16", "axis Mouse X 0", "press W", "wait 1.2", "release W", "wait 15.5");
+		Assert.True(black.isBezierFollowerNear && !red.isBezierFollowerNear);
+		Game.Do("wait 3");
+		Assert.False(black.isBezierFollowerNear);
 		Assert.InRange(cart.currentPos, 0.15f, 0.3f);
 		Assert.True(Vector3.Distance(cart.transform.position, cart.bezierCurve.GetPointAt(cart.currentPos)) < 0.5f);
 		Game.NoErrors();

@@ -9,12 +9,15 @@ public class WorldRulesTests : LevelFolder
 	public void SafeCountsDepositsAndWithdrawalsAndFreezesOnceEmptied()
 	{
 		Game.Start("Level");
-		SafeContainer box = Game.Get<Safe>("Safe_1").resourceContainer;
+		SafeContainer box = Game.Get<Safe>("Safe_1").resourceContainer, carpet = Game.Get<Safe>("Safe_1").safeContainer;
 		string events = "";
 		SafeContainer.SafeAction deposit = (owner, dollars) => events += "+" + dollars, withdraw = (owner, dollars) => events += "-" + dollars;
 		SafeContainer.OnDeposit += deposit;
 		SafeContainer.OnWithdraw += withdraw;
-		Game.Do("press W", "wait 1", "release W", "tap Mouse0", "press W", "wait 2.2", "release W", "wait 0.5", "tap Mouse1", "wait 1", "tap Mouse0", "wait 0.2");
+		Game.Do("press W", "wait 1", "release W", "tap Mouse0", "press W", "wait 2.1", "release W", "wait 0.5", "send Player_1 DropResource", "wait 3");
+		Assert.Equal(10, carpet.totalValue);
+		Assert.Equal("$0", Game.Get<Text>("DollarsPC/Text").text);
+		Game.Do("press S", "wait 0.4", "release S", "tap Mouse0", "press W", "wait 0.5", "release W", "wait 0.5", "tap Mouse1", "wait 1", "tap Mouse0", "wait 0.2");
 		Assert.Empty(box.containedResources);
 		Assert.Equal("$0", Game.Get<Text>("DollarsPC/Text").text);
 		Game.Do("tap Mouse1", "wait 1");
@@ -25,7 +28,7 @@ public class WorldRulesTests : LevelFolder
 		Assert.True(Game.Logged("Player 1 wins SierraMadre with $10 against $0"));
 		Assert.True(nugget == null);
 		Assert.Equal(10, box.totalValue);
-		Assert.Equal("+10-0+10", events);
+		Assert.Equal("+10-0+10-0+10", events);
 		Game.NoErrors();
 	}
 

@@ -107,7 +107,7 @@ namespace Character
         {
             // Only forward velocity is checked, so sideways or vertical motion on the ground still
             // counts as idling.
-            if (Mathf.Abs(c.charController.velocity.z) < 0.01f && c.grounded)
+            if (Mathf.Abs(c.controllerVelocity.z) < 0.01f && c.grounded)
             {
                 idling = true;
                 idlingTimer -= Time.deltaTime;

@@ -136,6 +136,7 @@ namespace TrelloAPI
 
             // The upload result is cast to the card ID that both attachments need.
             string cardID = (string)cC.result;
+            GameMaster.Instance.hasSentEmail = true;
 
             yield return new WaitForEndOfFrame();
 
