@@ -50,8 +50,16 @@ public class Breakable : MonoBehaviour
         // Register events
         for (int i = 0; i < ReInput.players.AllPlayers.Count; i++)
         {
-            // Each breakable registers one delegate per player; nothing unregisters them.
+            // Each breakable registers one delegate per player; OnDestroy unregisters them.
             ReInput.players.AllPlayers[i].AddInputEventDelegate(Interact, UpdateLoopType.Update, "PrimaryInteract");
+        }
+    }
+
+    void OnDestroy()
+    {
+        for (int i = 0; i < ReInput.players.AllPlayers.Count; i++)
+        {
+            ReInput.players.AllPlayers[i].RemoveInputEventDelegate(Interact);
         }
     }
 

@@ -26,8 +26,8 @@ public class ButtonAnimation : MonoBehaviour {
         float accumulatedTime = 0.0f;
         float transitionTime = 0.0f;
 
-        // The exit test needs both sine above 0.1 and at most 0.05 s elapsed; since sin(0.05) is
-        // about 0.05, both can never be true together, so this loop never ends.
+        // The loop ends once the sine has risen and come back down to 0.05, after about 3.1 s,
+        // and the pulse starts again 1.5 s later.
         while (transitioning) {
             accumulatedTime += Time.deltaTime;
             // Lerp clamps t to 0..1, so the negative half of the sine wave keeps the idle color.
@@ -36,7 +36,7 @@ public class ButtonAnimation : MonoBehaviour {
             thisBlock.normalColor = Color.Lerp(playerIdleColor, Color.white, transitionTime);
             thisButton.colors = thisBlock;
 
-            if (transitionTime > 0.1f && accumulatedTime <= 0.05f) {
+            if (accumulatedTime > 0.1f && transitionTime <= 0.05f) {
                 transitioning = false;
             }
             yield return null;

@@ -60,11 +60,14 @@ public class CameraFadein : MonoBehaviour
 		}
 		faderImg.enabled = true;
 		faderImg.color = Color.black;
+		// The colour leaves the canvas alpha of an earlier fade to clear alone, so it is set too.
+		faderImg.CrossFadeAlpha (1, 0, true);
 
 		if (faderSecondaryImg != null) 
 		{
 			faderSecondaryImg.enabled = true;
 			faderSecondaryImg.color = Color.black;
+			faderSecondaryImg.CrossFadeAlpha (1, 0, true);
 		}
 	}
 

@@ -15,8 +15,8 @@ public class CharacterArrow : MonoBehaviour {
         arrowTxt.SetActive(showingArrow);
         if (showingArrow)
         {
-            arrowObj.transform.LookAt(targetPos - Vector3.up*3f);
             CheckArrowDistanceToTarget();
+            arrowObj.transform.LookAt(targetPos - Vector3.up*3f);
         }
         arrowObj.SetActive(showingArrow);
     }

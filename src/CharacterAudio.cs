@@ -162,6 +162,10 @@ public class CharacterAudio : MonoBehaviour
 			JumpEvent();		//Plays Jump Event
 			return;
 		}
+		else
+		{
+			return;
+		}
 		
 		landAudioSource.pitch = Random.Range(.6f, .8f);
 		landAudioSource.volume = Random.Range(.9f, 1f);

@@ -152,8 +152,8 @@ public class CharacterCamera : MonoBehaviour {
         Quaternion startRot = cam.transform.rotation;
         float timer = 0;
 
-        // The move takes about 1/3 s. The last frame stops just short of the target because the
-        // loop ends once timer reaches 1.
+        // The move takes about 1/3 s. The loop ends once timer reaches 1, just short of the
+        // target, so the pose is set on the target after it.
         while (timer < 1)
         {            
             cam.transform.position = Vector3.Lerp(startPos, t.transform.position, timer);
@@ -162,6 +162,8 @@ public class CharacterCamera : MonoBehaviour {
             timer += Time.deltaTime * 3;
             yield return 0;
         }
+        cam.transform.position = t.transform.position;
+        cam.transform.rotation = t.transform.rotation;
 
         moveCameraCoroutine = null;
     }

@@ -27,7 +27,7 @@ public class CharacterCollision : MonoBehaviour
 
 	/// <summary>
 	/// Only bodies with a Rigidbody are pushed; the push runs along the move direction, plus an
-	/// upward part equal to the normal's y of whatever the ray hits within 10 units.
+	/// upward part equal to the normal's y of the ground within 10 units below.
 	/// </summary>
 	public void OnControllerColliderHit(ControllerColliderHit hit)
 	{
@@ -35,7 +35,7 @@ public class CharacterCollision : MonoBehaviour
 		{
 			RaycastHit groundBelow;
 			Vector3 upwardForce = Vector3.zero;
-			if (Physics.Raycast(transform.position, hit.moveDirection.normalized, out groundBelow, 10f))
+			if (Physics.Raycast(transform.position, Vector3.down, out groundBelow, 10f))
 			{
 				upwardForce = Vector3.up * groundBelow.normal.y;
 			}

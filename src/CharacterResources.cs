@@ -69,6 +69,13 @@ public class CharacterResources : MonoBehaviour
         characterInput.PlayerInput.AddInputEventDelegate(ShuffleResources, UpdateLoopType.Update, 15);
     }
 
+    void OnDestroy()
+    {
+        characterInput.PlayerInput.RemoveInputEventDelegate(PickupTrigger);
+        characterInput.PlayerInput.RemoveInputEventDelegate(Throw);
+        characterInput.PlayerInput.RemoveInputEventDelegate(ShuffleResources);
+    }
+
     void InitializeVars()
     {
         characterInput = GetComponent<CharacterInput>();
@@ -411,7 +418,9 @@ public class CharacterResources : MonoBehaviour
                 break;
             }
         }
-        if (oldOverlappingColliders.Length != overlappingColliders.Length)
+        // An empty sphere replaces the list too, so a resource that left it is no longer
+        // collectible.
+        if (oldOverlappingColliders.Length != overlappingColliders.Length || overlappingColliders.Length == 0)
         {
             resourcesNearby = resourcesNearbyNew;
         }

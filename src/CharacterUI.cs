@@ -133,13 +133,15 @@ public class CharacterUI : MonoBehaviour
         if (!aktiv)
         {
             rightInfoText.transform.parent.gameObject.SetActive(false);
-            currentSprintBar.gameObject.SetActive(false);
+            currentSprintBar.transform.parent.gameObject.SetActive(false);
             currentResourcesPanel.gameObject.SetActive(false);
             StopAllCoroutines();
 
             // StopAllCoroutines leaves ShowText holding a dead coroutine, so it is cleared here.
             // Otherwise every later help text would wait forever.
             ShowText = null;
+            // The same holds for the shuffle prompt, which would otherwise never show again.
+            showShuffleTextCoroutine = null;
             helpText.SetActive(false);
             return;
         }
@@ -188,6 +190,9 @@ public class CharacterUI : MonoBehaviour
         shuffleText.enabled = true;
         shuffleText.color = Color.white;
         shuffleImg.color = Color.black;
+        // The fade below lowers the canvas alpha, which setting the colours leaves alone.
+        shuffleText.CrossFadeAlpha(1f, 0f, true);
+        shuffleImg.CrossFadeAlpha(1f, 0f, true);
 
         yield return new WaitForSeconds(5f);
 

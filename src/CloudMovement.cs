@@ -18,10 +18,10 @@ public class CloudMovement : MonoBehaviour {
             cloudGroup1 [i].transform.Translate (Vector3.forward * speed * Time.deltaTime);
         }
         for (int i = 0; i < cloudGroup2.Length; i++) {
-            cloudGroup2 [i].transform.Translate (Vector3.forward * speed * Time.deltaTime * 0.5f + Vector3.right * speed);
+            cloudGroup2 [i].transform.Translate (Vector3.forward * speed * Time.deltaTime * 0.5f + Vector3.right * speed * Time.deltaTime);
         }
         for (int i = 0; i < cloudGroup3.Length; i++) {
-            cloudGroup3 [i].transform.Translate (Vector3.forward * Time.deltaTime * speed + Vector3.right * 0.5f * speed);
+            cloudGroup3 [i].transform.Translate (Vector3.forward * Time.deltaTime * speed + Vector3.right * 0.5f * speed * Time.deltaTime);
         }
         resetTimer += Time.deltaTime;
         // After 300 seconds, flipping the sign of speed sends every group back the way it came,

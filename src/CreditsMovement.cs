@@ -52,9 +52,9 @@ public class CreditsMovement : MonoBehaviour
         } else if (!p1.GetButton (ButtonID.CONFIRM) && !p2.GetButton (ButtonID.CONFIRM)) {
             speed = Mathf.MoveTowards (speed, initialSpeed, Time.deltaTime * 400);
         }
-        if (p1.GetButton (ButtonID.CANCEL) || p2.GetButton (ButtonID.CANCEL)) {
-            // Cancel is read on every frame it is held, so stopping first keeps only one exit
-            // coroutine running.
+        if (p1.GetButtonDown (ButtonID.CANCEL) || p2.GetButtonDown (ButtonID.CANCEL)) {
+            // Cancel is read on the frame it is pressed, so holding it does not restart the exit;
+            // stopping first keeps only one exit coroutine running.
             StopAllCoroutines ();
             StartCoroutine (ExitCoroutine ());
         }

@@ -79,6 +79,18 @@ public class Heatmap : MonoBehaviour
         GameMaster.Instance.heatmapData=string.Empty;
     }
 
+    void OnDestroy()
+    {
+        for (int i = 0; i < ReInput.players.AllPlayers.Count; i++)
+        {
+            ReInput.players.AllPlayers[i].RemoveInputEventDelegate(PrimaryInteract);
+            ReInput.players.AllPlayers[i].RemoveInputEventDelegate(SecondaryInteract);
+        }
+        // The records since the last periodic flush are flushed too.
+        if(Application.isEditor==false)
+            Save();
+    }
+
     void AddToOutputString(string stringToSave)
     {
         secondsPlayed=Time.timeSinceLevelLoad;

@@ -85,7 +85,7 @@ public class HighlightSprite : MonoBehaviour {
 		// slowly fade out effect
 
 		fadeOutTimer = 1;
-		float oldAplha = alphaVal;
+		float oldAplha = lerpAlpha ? alphaVal : 1;
 		float oldBrightness = brightnessVal;
 		while (fadeOutTimer > 0)
 		{

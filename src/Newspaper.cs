@@ -42,6 +42,12 @@ public class Newspaper : MonoBehaviour
             p.AddInputEventDelegate( OnUI_Submit, UpdateLoopType.Update, 5 );
     }
 
+    void OnDestroy()
+    {
+        foreach( var p in ReInput.players.AllPlayers )
+            p.RemoveInputEventDelegate( OnUI_Submit );
+    }
+
 	public void SetNewsPaper(bool win, int type, LevelAreaName n)
 	{
 		// type is compared against Rewired playerId, so it must be a player id.

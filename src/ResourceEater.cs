@@ -47,7 +47,8 @@ public class ResourceEater : MonoBehaviour
 					{
 						OnAcceptPlayer2.Invoke();
 					}
-					acceptAudioSource.Play();
+					if (acceptAudioSource != null)
+						acceptAudioSource.Play();
 					r.gameObject.SetActive(false);
 				}
 			}

@@ -96,11 +96,12 @@ public class Safe : MonoBehaviour {
 	
 	public void AddResourceSound()
 	{
-		// Plays only while the timer is negative; it starts at -1 and Update only touches it when
-		// positive, so as shown it stays -1.
+		// Plays only while the timer is negative; each play sets it to the timeout, which Update
+		// counts down, so the sound plays at most once a second.
 		if (resourceSoundTimer < 0)
 		{
 			addGoldSound.Play ();
+			resourceSoundTimer = resourceSoundTimeOut;
 		}
 	}
 
@@ -135,7 +136,7 @@ public class Safe : MonoBehaviour {
 		
 		if(resourceSoundTimer > 0)
 		{
-			resourceSoundTimer = resourceSoundTimeOut;
+			resourceSoundTimer -= Time.deltaTime;
 		}
 	}
 	void HandleValue()

@@ -32,6 +32,12 @@ public class SafeDoor : MonoBehaviour {
 	        p.AddInputEventDelegate( InteractPrimary, UpdateLoopType.Update, "PrimaryInteract" );
 	}
 
+	void OnDestroy()
+	{
+	    foreach( Player p in ReInput.players.AllPlayers )
+	        p.RemoveInputEventDelegate( InteractPrimary );
+	}
+
 	public void OnCollisionEnter(Collision collision){
 		if(collision.gameObject.GetComponent<CharacterMotor>() != null){
 			//this script does not play a part in the actual spring block if it is in its closed position

@@ -20,6 +20,7 @@ public abstract class LevelFolder : IDisposable
 
 	public void Dispose()
 	{
+		Engine.Reset();
 		Environment.CurrentDirectory = old;
 		Directory.Delete(dir, true);
 	}
@@ -105,6 +106,7 @@ public class LevelJobsTests : LevelFolder
 		Assert.True(arrow.arrowObj.activeSelf);
 		Game.Do("tap Return", "tap Joystick1Button0");
 		Assert.False(sm.newspaperPC.newspaperTemplate.activeSelf || sm.newspaperController.newspaperTemplate.activeSelf);
+		Assert.True(Game.Logged("Player experienced ClosedNewspaper"));
 		Game.Do("wait 60");
 		Assert.True(nugget == null);
 		Assert.True(sm.player2Wins == 1 && Game.Logged("Player2 wins"));

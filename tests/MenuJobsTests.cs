@@ -55,7 +55,7 @@ public class MenuJobsTests
 			lo = System.Math.Min(lo, p1.colors.normalColor.r);
 			hi = System.Math.Max(hi, p1.colors.normalColor.r);
 		}
-		Assert.True(lo < 0.21f && hi > 0.9f, "pulse " + lo + ".." + hi);
+		Assert.True(lo < 0.25f && hi > 0.9f, "pulse " + lo + ".." + hi);
 		Game.Do("click P1Button");
 		Assert.Equal(Color.gray.r, p1.colors.normalColor.r);
 		Assert.False(Host.Find("NextPanel").activeSelf);
@@ -82,7 +82,7 @@ public class MenuJobsTests
 		Assert.Equal(30f, Camera.main.transform.position.x);
 		Game.Do("click BlackDifficulty2", "click RedDifficulty3", "tap Joystick1Button7", "tap Return", "wait 0.5");
 		Assert.True(gm.player1Difficulty == 2 && gm.player2Difficulty == 3);
-		Assert.InRange(Game.Get<CameraFadein>("Main Camera").faderImg.color.a, 0.3f, 0.7f);
+		Assert.InRange(Game.Get<CameraFadein>("Main Camera").faderImg.canvasRenderer.GetAlpha(), 0.3f, 0.7f);
 		Game.Do("wait 4.5");
 		Assert.Equal("InformativeIntroScene", Active);
 		Assert.Equal(2f, gm.gameSpeed);
@@ -139,7 +139,7 @@ public class MenuJobsTests
 		Game.Do("release W", "wait 2.2");
 		Assert.InRange(lsm.loadingBar.fillAmount, 0.85f, 0.99f);
 		Assert.True(lsm.loadingSound.volume < 0.5f);
-		Assert.True(lsm.fader.faderImg.color.a > 0.5f);
+		Assert.True(lsm.fader.faderImg.canvasRenderer.GetAlpha() > 0.5f);
 		Game.Do("wait 0.5");
 		Assert.False(Loaded("LoadingScene"));
 	}

@@ -81,8 +81,8 @@ public class WinAndSystemJobsTests
 		Assert.True(wm.cam_black.rect.width == 0.5f && wm.cam_red.rect.x == 0.5f);
 		Assert.Equal(0, wm.canvas_red.targetDisplay);
 		Game.Do("wait 6.5");
-		Assert.Equal(0f, wm.cam_black.GetComponent<CameraFadein>().faderImg.color.a);
-		Assert.Equal(0f, wm.cam_red.GetComponent<CameraFadein>().faderImg.color.a);
+		Assert.Equal(0f, wm.cam_black.GetComponent<CameraFadein>().faderImg.canvasRenderer.GetAlpha());
+		Assert.Equal(0f, wm.cam_red.GetComponent<CameraFadein>().faderImg.canvasRenderer.GetAlpha());
 		Game.Start("WinScene", 2);
 		wm = WinMaster.Instance;
 		Assert.Equal(DisplayType.TwoScreens, MultiScreenMaster.instance.DisplayType);

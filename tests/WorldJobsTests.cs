@@ -53,6 +53,7 @@ public class WorldJobsTests : LevelFolder
 		Assert.True(Game.Get<AudioSource>("Player_1/LockedAudio").isPlaying);
 		Game.Do("tap Mouse1", "wait 1.5");
 		Assert.Equal("Player_2 by dynamite;", hits);
+		Assert.True(Game.Logged("Player experienced ExplodableCollected"));
 		Assert.True(p2.GetComponent<CharacterMotor>().startled);
 		float x = p2.position.x;
 		Assert.True(x > 10f, x.ToString());
@@ -212,9 +213,9 @@ public class WorldJobsTests : LevelFolder
 		Image fader = Game.Get<Image>("FaderPC");
 		Game.Do("axis Mouse X -0.5", "wait 0.58", "axis Mouse X 0", "tap Space", "press W", "press LeftShift", "wait 13", "release W", "release LeftShift", "wait 1.5");
 		Assert.True(Vector3.Distance(Host.Find("RespawnPoint").transform.position, p1.position) < 0.5f, p1.position.ToString());
-		Assert.Equal(1f, fader.color.a);
+		Assert.Equal(1f, fader.canvasRenderer.GetAlpha());
 		Game.Do("wait 1.5");
-		Assert.True(fader.color.a < 0.9f);
+		Assert.True(fader.canvasRenderer.GetAlpha() < 0.9f);
 		Game.NoErrors();
 	}
 
@@ -237,14 +238,15 @@ public class WorldJobsTests : LevelFolder
 	public void CloudsCameraSunBladesAndFireLightMove()
 	{
 		Game.Start("Level");
-		Transform cloud = Host.Find("Cloud_1_1").transform, layer = Host.Find("CloudLayer").transform, sky = Host.Find("SkyCamera").transform;
+		Transform cloud = Host.Find("Cloud_1_1").transform, drifting = Host.Find("Cloud_2_1").transform, layer = Host.Find("CloudLayer").transform, sky = Host.Find("SkyCamera").transform;
 		Transform sun = Host.Find("Sun").transform, blades = Host.Find("Blades").transform;
 		Light fire = Game.Get<Light>("Campfire");
-		Vector3 c = cloud.position, l = layer.position, s = sky.position;
+		Vector3 c = cloud.position, d = drifting.position, l = layer.position, s = sky.position;
 		Quaternion sunTurn = sun.rotation, bladesTurn = blades.rotation;
 		float flame = fire.intensity;
 		Game.Do("wait 2");
 		Assert.True(Vector3.Distance(cloud.position - c, new Vector3(0f, 0f, 1f)) < 0.01f);
+		Assert.True(Vector3.Distance(drifting.position - d, new Vector3(1f, 0f, 0.5f)) < 0.01f);
 		Assert.True(Vector3.Distance(layer.position - l, new Vector3(2f, 0f, 1f)) < 0.01f);
 		Assert.True(Vector3.Distance(sky.position - s, new Vector3(1f, 0f, 0.4f)) < 0.01f);
 		Assert.InRange(Quaternion.Angle(sunTurn, sun.rotation), 1f, 1.15f);

@@ -163,4 +163,40 @@ public class WorldRulesTests : LevelFolder
 		Assert.True(bar.activeSelf && bar.transform.position.x < -16f);
 		Game.NoErrors();
 	}
+
+	[Fact]
+	public void ShufflePromptAndSprintBarComeBackAfterAFadeAndAfterTheUiWasOff()
+	{
+		Level(1, 0);
+		CharacterResources cr = Game.Get<CharacterResources>("Player_1");
+		Text prompt = SceneMaster.Instance.shuffleTextPC;
+		foreach (string name in new[] { "GoldNugget_1", "GoldNugget_2", "GoldBar_1", "Dynamite_1" })
+		{
+			Game.Get<Resource>(name).CollectResource(cr);
+		}
+		Game.Do("wait 6.1");
+		Assert.Equal(0f, prompt.canvasRenderer.GetAlpha());
+		Game.Do("tap Q");
+		Assert.True(prompt.enabled && prompt.canvasRenderer.GetAlpha() == 1f);
+		cr.GetComponent<CharacterUI>().aktiv = false;
+		Game.Do("wait 0.1");
+		cr.GetComponent<CharacterUI>().aktiv = true;
+		Game.Do("tap Q", "wait 6.1");
+		Assert.Equal(0f, prompt.canvasRenderer.GetAlpha());
+		Game.Do("press LeftShift", "press W", "wait 0.5");
+		Assert.True(Host.Find("SprintBarPC/Fill").activeInHierarchy);
+		Game.NoErrors();
+	}
+
+	[Fact]
+	public void AReloadedLevelKeepsNoInputHandlersOfTheOldCharacter()
+	{
+		Game.Start("Level");
+		CharacterResources carrier = Game.Get<CharacterResources>("Player_1");
+		Game.Do("axis Mouse X 0.5", "wait 0.58", "axis Mouse X 0", "wait 0.1", "tap Mouse0", "axis Mouse X 0.5", "wait 0.22", "axis Mouse X 0", "wait 0.1", "tap Mouse0");
+		GameMaster.SwitchScene("Level");
+		Game.Do("wait 4.5", "tap Q");
+		Assert.Equal(new[] { "Dynamite_1", "GoldBar_1" }, carrier.carriedResourceInstances.ConvertAll(g => g.name));
+		Game.NoErrors();
+	}
 }

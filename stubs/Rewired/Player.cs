@@ -70,6 +70,11 @@ namespace Rewired
 			AddInputEventDelegate(callback, updateLoop, ReInput.ActionId(actionName));
 		}
 
+		public void RemoveInputEventDelegate(Action<InputActionEventData> callback)
+		{
+			inputEventDelegates.RemoveAll(d => d.Key == callback);
+		}
+
 		internal void UpdateActions()
 		{
 			(previous, values) = (values, previous);
@@ -100,11 +105,6 @@ namespace Rewired
 		{
 			foreach (KeyValuePair<Action<InputActionEventData>, int> d in inputEventDelegates.ToArray())
 			{
-				if (d.Key.Target is UnityEngine.Object target && target == null)
-				{
-					inputEventDelegates.Remove(d);
-					continue;
-				}
 				try
 				{
 					d.Key(new InputActionEventData(this, d.Value));

@@ -10,8 +10,14 @@ namespace UnityEngine.UI
 	public abstract class Graphic : MonoBehaviour
 	{
 		[NonSerialized] Coroutine fade;
+		[NonSerialized] CanvasRenderer rendererState;
 
 		public virtual Color color { get; set; } = Color.white;
+
+		public CanvasRenderer canvasRenderer
+		{
+			get { return rendererState ?? (rendererState = new CanvasRenderer()); }
+		}
 
 		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
 		{
@@ -19,10 +25,10 @@ namespace UnityEngine.UI
 			{
 				StopCoroutine(fade);
 			}
-			fade = gameObject.activeInHierarchy ? StartCoroutine(Fade(color.a, alpha, duration, ignoreTimeScale)) : null;
+			fade = gameObject.activeInHierarchy ? StartCoroutine(Fade(canvasRenderer.GetAlpha(), alpha, duration, ignoreTimeScale)) : null;
 			if (fade == null)
 			{
-				SetAlpha(alpha);
+				canvasRenderer.SetAlpha(alpha);
 			}
 		}
 
@@ -31,17 +37,10 @@ namespace UnityEngine.UI
 			for (float elapsed = 0f; elapsed < duration; )
 			{
 				elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-				SetAlpha(Mathf.Lerp(from, to, elapsed / duration));
+				canvasRenderer.SetAlpha(Mathf.Lerp(from, to, elapsed / duration));
 				yield return null;
 			}
-			SetAlpha(to);
-		}
-
-		void SetAlpha(float alpha)
-		{
-			Color c = color;
-			c.a = alpha;
-			color = c;
+			canvasRenderer.SetAlpha(to);
 		}
 	}
 
