@@ -64,9 +64,9 @@ public class CharacterResources : MonoBehaviour
     void Start ()
     {
         InitializeVars();
-        characterInput.PlayerInput.AddInputEventDelegate(PickupTrigger, UpdateLoopType.Update, 12);
-        characterInput.PlayerInput.AddInputEventDelegate(Throw, UpdateLoopType.Update, 13);
-        characterInput.PlayerInput.AddInputEventDelegate(ShuffleResources, UpdateLoopType.Update, 15);
+        characterInput.PlayerInput.AddInputEventDelegate(PickupTrigger, UpdateLoopType.Update, RewiredConsts.Action.PrimaryInteract);
+        characterInput.PlayerInput.AddInputEventDelegate(Throw, UpdateLoopType.Update, RewiredConsts.Action.SecondaryInteract);
+        characterInput.PlayerInput.AddInputEventDelegate(ShuffleResources, UpdateLoopType.Update, RewiredConsts.Action.ShuffleResources);
     }
 
     void OnDestroy()

@@ -71,8 +71,8 @@ public class Heatmap : MonoBehaviour
         {
             // Action ids 12 and 13 must match the primary and secondary interact actions set up in
             // Rewired.
-            ReInput.players.AllPlayers[i].AddInputEventDelegate(PrimaryInteract, UpdateLoopType.Update, 12);
-            ReInput.players.AllPlayers[i].AddInputEventDelegate(SecondaryInteract, UpdateLoopType.Update, 13);
+            ReInput.players.AllPlayers[i].AddInputEventDelegate(PrimaryInteract, UpdateLoopType.Update, RewiredConsts.Action.PrimaryInteract);
+            ReInput.players.AllPlayers[i].AddInputEventDelegate(SecondaryInteract, UpdateLoopType.Update, RewiredConsts.Action.SecondaryInteract);
         }
 
         // Cleared at startup so the game master only holds data from this session.

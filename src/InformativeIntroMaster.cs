@@ -61,12 +61,12 @@ public class InformativeIntroMaster : MonoBehaviour
         if(continueObjects[0].activeInHierarchy==true || continueObjects[1].activeInHierarchy==true)
         {
             // Action id 16 must match the continue action in Rewired.
-            if(p1Input.GetButtonDown(16))
+            if(p1Input.GetButtonDown(RewiredConsts.Action.StartButton))
             {
                 p1Skipped         = true;
                 continueObjects[0].SetActive(false);
             }
-            if(p2Input.GetButtonDown(16))
+            if(p2Input.GetButtonDown(RewiredConsts.Action.StartButton))
             {
                 p2Skipped         = true;
                 continueObjects[1].SetActive(false);

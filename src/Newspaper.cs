@@ -39,7 +39,7 @@ public class Newspaper : MonoBehaviour
         // The submit handler is registered for every Rewired player. OnUI_Submit then filters
         // presses down to the owning player.
         foreach( var p in ReInput.players.AllPlayers )
-            p.AddInputEventDelegate( OnUI_Submit, UpdateLoopType.Update, 5 );
+            p.AddInputEventDelegate( OnUI_Submit, UpdateLoopType.Update, RewiredConsts.Action.UISubmit );
     }
 
     void OnDestroy()

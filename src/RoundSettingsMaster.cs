@@ -144,9 +144,9 @@ public class RoundSettingsMaster : MonoBehaviour
                 // player's prompt keeps this check true.
                 if (blackContinueMap.gameObject.activeInHierarchy || redContinueMap.gameObject.activeInHierarchy)
                 {
-				    if (p1Input.GetButtonDown(16))
+				    if (p1Input.GetButtonDown(RewiredConsts.Action.StartButton))
 				        player1Ready = !player1Ready;
-				    if (p2Input.GetButtonDown(16))
+				    if (p2Input.GetButtonDown(RewiredConsts.Action.StartButton))
 					    player2Ready = !player2Ready;
                 }
                 
@@ -177,9 +177,9 @@ public class RoundSettingsMaster : MonoBehaviour
             case EnvironmentalRoundSettingsStage.PlayerSettings:
                 if (blackContinuePlayer.gameObject.activeInHierarchy || redContinuePlayer.gameObject.activeInHierarchy)
                 {
-				    if (p1Input.GetButtonDown(16))
+				    if (p1Input.GetButtonDown(RewiredConsts.Action.StartButton))
 				        player1Ready = !player1Ready;
-				    if (p2Input.GetButtonDown(16))
+				    if (p2Input.GetButtonDown(RewiredConsts.Action.StartButton))
 					    player2Ready = !player2Ready;
                 }
                 
@@ -222,8 +222,8 @@ public class RoundSettingsMaster : MonoBehaviour
         {
             // GetButton checks held state, not a fresh press, so the players can start holding in
             // any order.
-            p1WantsReturn = p1Input.GetButton(6);
-            p2WantsReturn = p2Input.GetButton(6);
+            p1WantsReturn = p1Input.GetButton(RewiredConsts.Action.UICancel);
+            p2WantsReturn = p2Input.GetButton(RewiredConsts.Action.UICancel);
             
             // Each player's return prompt is hidden on both canvases while that player holds
             // return.

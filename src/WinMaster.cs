@@ -106,13 +106,13 @@ public class WinMaster : MonoBehaviour {
 		
 			// Action 16 is read per Rewired player; each press is sticky, so the two players may
 			// confirm at different times.
-			if(p1.GetButtonDown(16))
+			if(p1.GetButtonDown(RewiredConsts.Action.StartButton))
 			{
 				keyboardSkipped = true;
 				blackButton.SetActive(false);
 			}
 			
-			if(p2.GetButtonDown(16))
+			if(p2.GetButtonDown(RewiredConsts.Action.StartButton))
 			{
 				redButton.SetActive(false);
 				controllerSkipped = true;
