@@ -1,4 +1,4 @@
-// Jobs 8, 9, 16-22, 27 and 28: the level's start, areas, recorders and the character.
+// The level's start, areas, recorders and the character.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 1-7: start, scene switching, menu, round settings, the two intros and the loading screen.
+// Start, scene switching, menu, round settings, the two intros and the loading screen.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Jobs 10-15: win scene, credits, controllers, screen layout, settings menu and the feedback report.
+// Win scene, credits, controllers, screen layout, settings menu and the feedback report.
 using System.IO;
 using Rewired;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 23-26 and 29-39: resources, hits, hints, upgrades, safes and the rest of the Level's world.
+// Resources, hits, hints, upgrades, safes and the rest of the Level's world.
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
