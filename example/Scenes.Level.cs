@@ -10,7 +10,6 @@ using UnityStandardAssets.ImageEffects;
 public static partial class Scenes
 {
 	internal static GameObject levelPlayer1, levelPlayer2;
-	internal static SceneMaster levelMaster;
 
 	static void Level()
 	{
@@ -31,7 +30,6 @@ public static partial class Scenes
 
 		sm.player1 = levelPlayer1 = LevelPlayer("Player_1", 0, new Vector3(-3f, 0f, 0f), sm.faderPC, surfaces, steps, hits);
 		sm.player2 = levelPlayer2 = LevelPlayer("Player_2", 1, new Vector3(3f, 0f, 0f), sm.faderController, surfaces, steps, hits);
-		levelMaster = sm;
 		LevelWorld();
 	}
 

@@ -1,7 +1,8 @@
 // The Level's world, which the Level scene file would hold beside the players and the level UI: safes, resources and
 // their spawner, crates, upgrades, the two level areas, heatmap and metrics, and the ambient and helper objects.
-// Everything is laid out from the players' start poses: each player has a lane ahead of it (f = metres ahead,
-// r = metres to its right) and the strip between the lanes holds what both share.
+// Everything is laid out from the players' start poses: each player has a lane ahead of it (lane(fwd, y): metres
+// ahead, height) and the strip between the lanes holds what both share (shared(f, r, y): metres ahead of and to the
+// right of the players' midpoint, height).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
