@@ -1,4 +1,4 @@
-// The rules the level's jobs rest on: difficulty levels, sprint lock and double jump, area tie and newspaper owner,
+// The rules the level's features rest on: difficulty levels, sprint lock and double jump, area tie and newspaper owner,
 // heatmap detail levels and bad lines, the metrics of a later area.
 using System;
 using System.IO;

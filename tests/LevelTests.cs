@@ -50,7 +50,7 @@ public abstract class LevelFolder : IDisposable
 	}
 }
 
-public class LevelJobsTests : LevelFolder
+public class LevelTests : LevelFolder
 {
 	static T P1<T>() => Game.Get<T>("Player_1");
 

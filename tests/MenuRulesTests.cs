@@ -1,4 +1,4 @@
-// The rules, branches and error paths the menu, settings, intro, controller and report jobs rest on.
+// The rules, branches and error paths the menu, settings, intro, controller and report features rest on.
 using System.IO;
 using Rewired;
 using UnityEngine;

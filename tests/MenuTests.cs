@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class MenuJobsTests
+public class MenuTests
 {
 	static string Active => SceneManager.GetActiveScene().name;
 

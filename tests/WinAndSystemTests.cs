@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class WinAndSystemJobsTests
+public class WinAndSystemTests
 {
 	[Fact]
 	public void WinSceneShowsTheWinnerAndBothReturnToTheMenu()

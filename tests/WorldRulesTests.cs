@@ -1,4 +1,4 @@
-// The rules the world jobs rest on: safe counting and doors, carrying and dropping, hints once per player, breaking and blasting.
+// The rules the world's features rest on: safe counting and doors, carrying and dropping, hints once per player, breaking and blasting.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

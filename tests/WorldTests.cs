@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // The Level's heatmap and metrics write their files in the current directory: each test gets a folder of its own.
-public class WorldJobsTests : LevelFolder
+public class WorldTests : LevelFolder
 {
 	[Fact]
 	public void ResourcesAreHighlightedPickedUpShownAimedAndThrown()
